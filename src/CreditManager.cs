@@ -4,8 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Pages advance 0 to 1 to 3, then the title scene. Page 2 is only left if something else sets
-/// currentCreditPage to 2.
+/// Pages advance 0 to 1 to 2 to 3, then the title scene.
 /// </summary>
 public class CreditManager : MonoBehaviour
 {
@@ -33,9 +32,9 @@ public class CreditManager : MonoBehaviour
             StartCoroutine("FadeInBtn");
 
             creditPage[1].SetActive(false);
-            creditPage[3].SetActive(true);
+            creditPage[2].SetActive(true);
 
-            currentCreditPage = 3;
+            currentCreditPage = 2;
         }
         else if (currentCreditPage == 2)
         {

@@ -314,12 +314,12 @@ public class Player: MonoBehaviour {
 			}
 		}
 
-		// Stat-down timers only clear their flags. The currentAtk, currentDef and currentDmg
-		// points taken in GetDebuff are not given back here.
+		// When a stat-down timer ends, the point taken in GetDebuff is given back.
 		if(this.atkDown == true && this.atkDownTurn > 0){
 			this.atkDownTurn -= 1;
 			if(this.atkDownTurn == 0){
 				this.atkDown = false;
+				currentAtk++;
 				Debug.Log("atkDown off");
 			}
 
@@ -329,6 +329,7 @@ public class Player: MonoBehaviour {
 			this.defDownTurn -= 1;
 			if(this.defDownTurn == 0){
 				this.defDown = false;
+				currentDef++;
 				Debug.Log("defDown off");
 			}	
 		}
@@ -337,6 +338,7 @@ public class Player: MonoBehaviour {
 			this.dmgDownTurn -= 1;
 			if(this.dmgDownTurn == 0){
 				this.dmgDown = false;
+				currentDmg++;
 				Debug.Log("dmgDown off");
 			}
 		}
