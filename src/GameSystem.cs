@@ -216,6 +216,8 @@ public class GameSystem : MonoBehaviour
 
         if (allDead)
         {
+            // Tiles stay blocked while the wave changes, so it moves on once.
+            TileCollisionDisable();
             enemyAttackList.Clear();
             StartCoroutine(NextWave());
         }
@@ -269,6 +271,7 @@ public class GameSystem : MonoBehaviour
                 enemy.gameObject.SetActive(true);
                 enemy.EnemyGenerateSetting();
             }
+            TileCollisionEnable();
         }
         else
         {
