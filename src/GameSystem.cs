@@ -270,6 +270,11 @@ public class GameSystem : MonoBehaviour
                 Enemy enemy = currentEnemy[i].transform.GetChild(0).GetComponent<Enemy>();
                 enemy.gameObject.SetActive(true);
                 enemy.EnemyGenerateSetting();
+                // A new enemy carries no poison, buff or debuff of the one before, as after Start.
+                enemy.isPoisoned = false;
+                enemy.poisonTurn = 0;
+                enemy.atkBuff = enemy.defBuff = enemy.dmgBuff = enemy.atkDebuff = enemy.defDebuff = enemy.dmgDebuff = false;
+                enemy.atkBuffTurn = enemy.defBuffTurn = enemy.dmgBuffTurn = enemy.atkDebuffTurn = enemy.defDebuffTurn = enemy.dmgDebuffTurn = 0;
             }
             TileCollisionEnable();
         }

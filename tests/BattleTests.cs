@@ -420,8 +420,10 @@ public class BattleRuleTests : Play
         Do("wait 0.6");
         Assert.False(Shown("GameSystem.npcUI[0]"));
         Assert.True(Shown("Enemy0"));
-        Do("wait 0.6");
+        Do("wait 0.5");
         Assert.False(Shown("Enemy0"));
+        Tap();
+        Assert.Equal(("1", "1"), (TextOf("Player.manaText"), TextOf("GameUI.turnText")));
         Do("wait 0.7");
         Assert.Equal("1/2", TextOf("GameUI.battleProgress"));
         Do("wait 0.1");
