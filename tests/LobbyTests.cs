@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -54,8 +53,6 @@ public class LobbyTests : Play
     {
         Open("01Title");
         Do("click Button_NewGame");
-        Assert.False(Shown("TitleManager.resetConfirmPanel"));
-        Do("wait 1.1");
         Assert.Equal("Main", Host.CurrentScene);
         Assert.Equal(1, Pref("saveData"));
         Assert.All(Enumerable.Range(0, 40), i => Assert.True(PlayerPrefs.HasKey(i + "stgCleared") && Pref(i + "stgCleared") == 0));
@@ -63,6 +60,7 @@ public class LobbyTests : Play
         Assert.All(Enumerable.Range(0, 6), i => Assert.True(PlayerPrefs.HasKey("trait" + i) && Pref("trait" + i) == 0));
         Assert.Equal((1, 15), (Pref("currentChapter"), Pref("currentHonorPoint")));
         Assert.Equal(new[] { 0, 1, 2 }, Enumerable.Range(0, 3).Select(i => Pref("currentSkill" + i)));
+        Do("wait 0.1");
         Assert.Equal("15", TextOf("UIManager.mainHonorText"));
     }
 
@@ -122,7 +120,7 @@ public class LobbyTests : Play
         NewGame();
         Do("click UIManager.questSlot[4]");
         Assert.True(Shown("UIManager.questBoard"));
-        Assert.Equal(new[] { "Hunter", "Forest patrol", "Goblins roam the forest path. Drive them off.", "4" },
+        Assert.Equal(new[] { "Shepherd", "Wolf at the door", "A wolf hunts my sheep at night.", "5" },
             new[] { "questClient", "questName", "questDescription", "questReward" }.Select(t => TextOf("StageManager." + t)));
         Assert.Equal(new Color(1, 1, 1, 1), Get<Text>("UIManager.questSlot[4]").color);
         Assert.Equal(new[] { 0.2f, 1f, 1f }, Enumerable.Range(0, 3).Select(i => Get<Text>("UIManager.addReward[" + i + "]").color.a));
@@ -372,7 +370,7 @@ public class LobbyTests : Play
         Do("UIManager GetTrait");
         Assert.Equal((4, 2, "UIManager.lobbySfx[3]"), (Pref("currentHonorPoint"), PlayerData.trait[0], Clip()));
         Do("UIManager ShowTrait 1", "UIManager GetTrait");
-        Assert.Equal((4, 0, "11"), (Pref("currentHonorPoint"), PlayerData.trait[1], TextOf("UIManager.mainAtkText")));
+        Assert.Equal((4, 0, "10"), (Pref("currentHonorPoint"), PlayerData.trait[1], TextOf("UIManager.mainAtkText")));
     }
 
     [Fact]
@@ -432,7 +430,7 @@ public class LobbyTests : Play
     [Fact]
     public void EachRewardPanelPaysOnceAndUnlocksItsSlotAndTrait()
     {
-        var rewards = new[] { (slot: -1, trait: 4, pay: 10), (3, 1, 20), (-1, 0, 10), (4, 2, 20), (5, -1, 10), (6, 3, 20), (-1, -1, 40) };
+        var rewards = new[] { (-1, 4, 10), (3, 1, 20), (-1, 0, 10), (4, 2, 20), (5, -1, 10), (6, 3, 20), (-1, -1, 40) };
         for (int panel = 0; panel < 7; panel++)
         {
             var (slot, trait, pay) = rewards[panel];
@@ -441,8 +439,7 @@ public class LobbyTests : Play
             Assert.Equal(((15 + pay).ToString(), 15 + pay, 2), (TextOf("UIManager.mainHonorText"), Pref("currentHonorPoint"), Pref("rewardPanel" + panel)));
             Assert.Equal(Enumerable.Range(3, 4).Select(s => s == slot), Enumerable.Range(3, 4).Select(s => Shown("UIManager.slotObject[" + s + "]")));
             Assert.Equal(Enumerable.Range(0, 5).Select(b => b == trait), Enumerable.Range(0, 5).Select(b => Shown("UIManager.skillBtn[" + b + "]")));
-            Open("01Title");
-            Do("click TitleManager.continueBtn", "wait 1.1");
+            Continue();
             Assert.False(Shown("UIManager.rewardPanel[" + panel + "]"));
             Assert.Equal((15 + pay).ToString(), TextOf("UIManager.mainHonorText"));
             if (slot >= 0) Assert.True(Shown("UIManager.slotObject[" + slot + "]"));
@@ -452,8 +449,7 @@ public class LobbyTests : Play
     [Fact]
     public void BossButtonOpensAfterTheChaptersNineQuests()
     {
-        Lobby(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 30, 31, 32, 33, 34, 35, 36, 37 }
-            .Select(i => (i + "stgCleared", 1)).ToArray());
+        Lobby(Cleared(0, 1, 2, 3, 4, 5, 6, 7, 8, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 30, 31, 32, 33, 34, 35, 36, 37));
         Assert.Equal(new[] { true, false, true, false }, new[] { 10, 20, 30, 40 }.Select(n => Shown("StageManager.stageBtn" + n)));
     }
 

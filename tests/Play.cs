@@ -23,8 +23,15 @@ public abstract class Play : IDisposable
     {
         PlayerPrefs.DeleteAll();
         // Static state stays across scenes as in Unity, so each test puts it back to the first run's.
-        typeof(PlayerData).TypeInitializer.Invoke(null, null);
-        typeof(StageData).TypeInitializer.Invoke(null, null);
+        PlayerData.currentSkill = new[] { 0, 1, 2 };
+        PlayerData.skillLevel = new[] { 1, 1, 1, 1, 1, 1, 1 };
+        PlayerData.trait = new int[6];
+        PlayerData.currentLevel = 1;
+        PlayerData.currentMaxMana = 10;
+        PlayerData.currentHonorPoint = 0;
+        PlayerData.currentLanguage = 0;
+        StageData.stageCleared = new bool[40];
+        StageData.currentChapter = 1;
         StageManager.currentStageNum = 0;
         AudioListener.volume = 1f;
         Host.QuitRequested = false;
