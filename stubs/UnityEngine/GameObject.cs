@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -24,12 +23,7 @@ namespace UnityEngine
             Host.DestroyLater(obj, t);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            if (original is GameObject go) return Host.Clone(go, null) as T;
-            if (original is Component c) return Host.Clone(c.gameObject, null).GetComponent(c.GetType()) as T;
-            return original.Copy() as T;
-        }
+        public static T Instantiate<T>(T original) where T : Object => Host.Clone(original as GameObject, null) as T;
 
         internal Object Copy() => (Object)MemberwiseClone();
     }
@@ -163,8 +157,6 @@ namespace UnityEngine
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
         public T GetComponentInParent<T>() where T : class => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            gameObject.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -203,7 +195,7 @@ namespace UnityEngine
     public class Coroutine
     {
         internal MonoBehaviour owner;
-        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal object waitFor;
         internal double waitUntil;
         internal long yieldFrame;

@@ -197,8 +197,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { owner = owner };
-            co.stack.Push(routine);
+            var co = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(co);
             Advance(co);
             return co;
@@ -208,22 +207,11 @@ namespace UnityEngine
         {
             try
             {
-                while (co.stack.Count > 0)
+                if (co.routine.MoveNext())
                 {
-                    var top = co.stack.Peek();
-                    if (!top.MoveNext())
-                    {
-                        co.stack.Pop();
-                        continue;
-                    }
-                    if (top.Current is IEnumerator nested)
-                    {
-                        co.stack.Push(nested);
-                        continue;
-                    }
-                    co.waitFor = top.Current;
+                    co.waitFor = co.routine.Current;
                     co.yieldFrame = frame;
-                    if (top.Current is WaitForSeconds w) co.waitUntil = Now + w.seconds;
+                    if (co.waitFor is WaitForSeconds w) co.waitUntil = Now + w.seconds;
                     return;
                 }
             }
@@ -242,7 +230,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _: return Now >= co.waitUntil - 1e-6;
                 case WaitUntil w: return w.predicate();
-                case Coroutine other: return other.done;
                 default: return true;
             }
         }

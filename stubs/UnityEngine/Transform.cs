@@ -85,7 +85,6 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
@@ -213,7 +212,6 @@ namespace UnityEngine
         // The int form leaves out its upper bound, the float form may return it.
         public static int Range(int min, int max) => max <= min ? min : source.Next(min, max);
         public static float Range(float min, float max) => min + (float)(source.Next(0, int.MaxValue) / (double)(int.MaxValue - 1)) * (max - min);
-        public static float value => (float)source.NextDouble();
 
         // A uniformly random unit rotation.
         public static Quaternion rotation
