@@ -9,7 +9,13 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
+        string objectName;
+        // As in Unity, a component's name is its object's name.
+        public string name
+        {
+            get => this is Component c && c.gameObject != null ? c.gameObject.name : objectName;
+            set { if (this is Component c && c.gameObject != null) c.gameObject.name = value; else objectName = value; }
+        }
         internal bool destroyed;
 
         // Unity's objects read as false once destroyed.
@@ -118,7 +124,6 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
-            c.name = name;
             components.Add(c);
             if (type.Assembly != typeof(GameObject).Assembly) Host.FillPlaceholders(c);
             if (c is MonoBehaviour b) Host.Added(b);

@@ -280,7 +280,12 @@ namespace UnityEngine
                 destroys.Remove(d);
                 DestroyNow(d.target);
             }
-            if (PendingScene != null) SwapScene();
+            // As in Unity, no input reaches a new scene before its Start has run.
+            if (PendingScene != null)
+            {
+                SwapScene();
+                Frame();
+            }
         }
 
         public static void Wait(float seconds)
@@ -441,6 +446,7 @@ namespace UnityEngine
         static string Value(object v)
         {
             if (v == null) return "null";
+            if (v is Material m) return m.name + " offset " + m.mainTextureOffset;
             if (v is Object o) return o.destroyed ? "destroyed" : o.name;
             if (v is string s) return "\"" + s + "\"";
             if (v is IEnumerable rows && rows.Cast<object>().FirstOrDefault() is IDictionary) return "[" + rows.Cast<object>().Count() + " rows]";
