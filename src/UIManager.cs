@@ -1363,8 +1363,8 @@ public class UIManager : MonoBehaviour
 			dmgBuff.gameObject.SetActive(false);
 			buffTurns.gameObject.SetActive(false);
 		}
-		// The equip button is hidden when any of the three equipped slots already holds this
-		// ability.
+		// An ability that one of the three equipped slots already holds shows Unequip instead of
+		// Equip.
 		int equipCheck=0;
 		for(int i=0;i<3;i++)
 		{
@@ -1377,6 +1377,7 @@ public class UIManager : MonoBehaviour
 		if(equipCheck>0)
 		{
 			btn_AbilityEquip.SetActive(false);	
+			btn_AbilityUnequip.SetActive(true);
 		}
 		else
 		{
@@ -1420,7 +1421,7 @@ public class UIManager : MonoBehaviour
 	}
 	/// <summary>
 	/// This removes the shown ability from every equipped slot that holds it, setting those slots
-	/// to -1, which means empty.
+	/// to -1, which means empty, in PlayerData and PlayerPrefs "currentSkill"+slot.
 	/// </summary>
 	public void ResetAbility()
 	{
@@ -1430,6 +1431,7 @@ public class UIManager : MonoBehaviour
 			{
 				myCustomSpell[i].GetComponentInParent<Image>().sprite=Resources.Load<Sprite>("UI/ui_AbilityIconDefault");
 				PlayerData.currentSkill[i]=-1;
+				PlayerPrefs.SetInt("currentSkill"+i,-1);
 			    btn_AbilityUnequip.SetActive(false);
 				btn_AbilityEquip.SetActive(true);	
 				mainAbilityIcon[i].sprite=Resources.Load<Sprite>("UI/ui_AbilityIconDefault");	
