@@ -55,6 +55,10 @@ public class BattleTests : Play
 
         Assert.True(Shown("GameUI.panel_Tutorial") && Shown("GameUI.obj_Tutorial[0]"));
         Assert.False(Shown("GameSystem.stopIcon"));
+        Assert.Equal(new[] { "Player.text_PlayerHP", "Player.manaText", "Player.maxManaText", "GameUI.turnText", "GameUI.battleProgress", "GameUI.stageText",
+            "GameUI.leftTurnText", "GameUI.tutorialTexts", "Enemy0.healthText", "Enemy0.turnText", "Enemy1.healthText", "Enemy1.turnText" }, Listed());
+        Assert.False(Shown("GameUI.tutorialTexts[2]"));
+        Do("click Button_Resume");
         Tap();
         Assert.Equal("0", TextOf("Player.manaText"));
     }

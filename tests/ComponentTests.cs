@@ -30,7 +30,8 @@ public class ComponentTests : Play
     public void CreditsPageThroughToTheTitle()
     {
         PlayerPrefs.SetInt("sound", 0);
-        Open("Credit");
+        Open("01Title");
+        Do("click Button_Credits");
         Assert.Equal(0f, AudioListener.volume);
         Assert.True(Shown(Page(0)));
         Assert.False(Shown(NextBtn));
@@ -215,6 +216,7 @@ public class ComponentTests : Play
     public void AttributionBarDimsLightsAndRefreshes()
     {
         NewGame();
+        Do("UIManager OpenTraitCustomWindow");
         var bar = Get<Attribution>("Attribution0");
         Image slot0 = Get<Image>("Attribution0.stack[0]"), slot1 = Get<Image>("Attribution0.stack[1]");
         Do("Attribution0 ResetCurrentStack");

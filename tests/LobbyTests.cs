@@ -10,6 +10,7 @@ public class LobbyTests : Play
 {
     static int Pref(string key) => PlayerPrefs.GetInt(key);
     static float Alpha(string name) => Get<Image>(name).color.a;
+    static bool On(string name) => Obj(name).activeSelf;
     static string Clip() => Get<AudioSource>("UIManager").clip?.name;
     static string[] Texts(string field, int count) => Enumerable.Range(0, count).Select(i => TextOf(field + "[" + i + "]")).ToArray();
 
@@ -40,6 +41,7 @@ public class LobbyTests : Play
         Open("01Title");
         Assert.Equal(new[] { "ニューゲーム", "コンティニュー", "クレジット", "終了" }, Texts("TitleManager.titleTexts", 4));
         Assert.Equal(new[] { "最初から始めますか?セーブデータは消えます。", "確認", "キャンセル" }, Texts("TitleManager.resetTexts", 3));
+        Assert.Equal(new[] { "TitleManager.titleTexts" }, Listed());
         Assert.Equal(1, Pref("sound"));
         Assert.Equal(1f, AudioListener.volume);
         Assert.Equal(new Color(1, 1, 1, 0.3f), Get<Image>("TitleManager.continueBtn").color);
@@ -90,6 +92,9 @@ public class LobbyTests : Play
         Assert.False(Host.QuitRequested);
         Do("key Escape");
         Assert.True(Host.QuitRequested);
+        Host.QuitRequested = false;
+        Do("click Button_Quit");
+        Assert.True(Host.QuitRequested);
     }
 
     [Fact]
@@ -101,13 +106,15 @@ public class LobbyTests : Play
         Assert.Equal("25", TextOf("UIManager.mainHonorText"));
         Assert.Equal((25, 2), (Pref("currentHonorPoint"), Pref("rewardPanel0")));
         Assert.True(Shown("UIManager.rewardPanel[0]"));
-        Assert.True(Shown("UIManager.skillBtn[4]"));
+        Assert.Equal(new[] { "UIManager.mainHonorText", "LanguageManager.missionText", "LanguageManager.mainMenuText", "LanguageManager.reward1Text",
+            "LanguageManager.tutorialTexts" }, Listed());
+        Assert.True(On("UIManager.skillBtn[4]"));
         Assert.False(Shown("UIManager.traitLocker[0]"));
         Assert.Equal("HP and mana", TextOf("UIManager.traitName"));
         Assert.Equal(new[] { true, false, false, false }, Enumerable.Range(0, 4).Select(i => Shown("UIManager.chapterPanel[" + i + "]")));
         Assert.Equal((0.5f, 1f), (Alpha("UIManager.questSlot[8]"), Alpha("UIManager.questSlot[9]")));
         Assert.Equal("Icons/ability_2", Get<Image>("UIManager.mainAbilityIcon[2]").sprite.name);
-        Assert.True(Shown("StageManager.stageBtn10"));
+        Assert.True(Shown("UIManager.questSlot[9]"));
         Assert.True(Shown("UIManager.tutorialPanel"));
         Assert.Equal(0, Pref("lobbyTutorial"));
         Assert.False(Shown("UIManager.currentFadeIn"));
@@ -118,12 +125,15 @@ public class LobbyTests : Play
     public void J6_ChoosingAQuestFillsTheQuestBoard()
     {
         NewGame();
+        Do("click UIManager.questSlot[39]", "click UIManager.questSlot[9]");
+        Assert.False(Shown("UIManager.questBoard"));
         Do("click UIManager.questSlot[4]");
         Assert.True(Shown("UIManager.questBoard"));
         Assert.Equal(new[] { "Shepherd", "Wolf at the door", "A wolf hunts my sheep at night.", "5" },
             new[] { "questClient", "questName", "questDescription", "questReward" }.Select(t => TextOf("StageManager." + t)));
         Assert.Equal(new Color(1, 1, 1, 1), Get<Text>("UIManager.questSlot[4]").color);
         Assert.Equal(new[] { 0.2f, 1f, 1f }, Enumerable.Range(0, 3).Select(i => Get<Text>("UIManager.addReward[" + i + "]").color.a));
+        Assert.Equal(new[] { "New ability", "New trait", "Honour" }, Texts("UIManager.addReward", 3));
         Assert.True(Shown("UIManager.btn_questStart"));
     }
 
@@ -143,13 +153,13 @@ public class LobbyTests : Play
     public void J8_AbilityIsShownAndUpgradedWithHonour()
     {
         NewGame();
-        Do("UIManager ShowThisAbility 2");
+        Do("UIManager OpenSkillCustomWindow", "click UIManager.slotObject[2]");
         Assert.Equal(new[] { "Guard", "Raises armour for a few turns.", "1", "3", "+2", "2", "5" },
             new[] { "selectedSpellName", "selectedSpellInfo", "abilityLevel", "manaCost", "armBuff", "buffTurns", "abilityUpPoint" }.Select(t => TextOf("UIManager." + t)));
         Assert.True(Shown("UIManager.armBuff") && Shown("UIManager.title_turns"));
         Assert.False(Shown("UIManager.accuracy") || Shown("UIManager.dmgBuff"));
         Assert.Equal((1f, 0.5f), (Alpha("UIManager.slotObject[2]"), Alpha("UIManager.slotObject[0]")));
-        Do("UIManager UpgradeAbility");
+        Do("click UIManager.btn_AbilityUp");
         Assert.Equal(new[] { "2", "+3", "10", "10" },
             new[] { "abilityLevel", "armBuff", "abilityUpPoint", "mainHonorText" }.Select(t => TextOf("UIManager." + t)));
         Assert.Equal((2, 10), (Pref("skill2"), Pref("currentHonorPoint")));
@@ -158,23 +168,25 @@ public class LobbyTests : Play
     [Fact]
     public void J9_AbilityIsEquippedInASlotAndUnequipped()
     {
-        NewGame();
-        Do("UIManager ShowThisAbility 4");
+        Lobby(("rewardPanel3", 1));
+        Do("UIManager OpenSkillCustomWindow", "click UIManager.slotObject[4]");
         Assert.True(Shown("UIManager.btn_AbilityEquip"));
-        Do("UIManager SetThisMagic");
+        Do("click UIManager.btn_AbilityEquip");
         Assert.True(Shown("UIManager.skillEquipmentArrow"));
-        Do("UIManager SetSpellSlot 1");
+        Do("click UIManager.myCustomSpell[1]");
         Assert.Equal(new[] { 0, 4, 2 }, PlayerData.currentSkill);
         Assert.Equal(4, Pref("currentSkill1"));
         Assert.Equal("Icons/ability_4", Get<Image>("UIManager.mainAbilityIcon[1]").sprite.name);
         Assert.Equal("Icons/ability_4", Get<Image>("UIManager.myCustomSpell[1]").sprite.name);
         Assert.Equal(new[] { true, false, true, false, true, false, false }, Enumerable.Range(0, 7).Select(i => Shown("UIManager.skillEquipMark[" + i + "]")));
         Assert.False(Shown("UIManager.skillEquipmentArrow") || Shown("UIManager.btn_AbilityEquip"));
-        Do("UIManager ResetAbility");
-        Assert.Equal(-1, PlayerData.currentSkill[1]);
+        Do("click UIManager.slotObject[5]", "click UIManager.slotObject[4]", "click UIManager.btn_AbilityUnequip");
+        Assert.Equal((-1, -1), (PlayerData.currentSkill[1], Pref("currentSkill1")));
         Assert.Equal("UI/ui_AbilityIconDefault", Get<Image>("UIManager.mainAbilityIcon[1]").sprite.name);
         Assert.False(Shown("UIManager.skillEquipMark[4]"));
         Assert.True(Shown("UIManager.btn_AbilityEquip"));
+        Continue();
+        Assert.Equal(new[] { 0, -1, 2 }, PlayerData.currentSkill);
     }
 
     [Fact]
@@ -195,7 +207,7 @@ public class LobbyTests : Play
     public void J11_StatusInfoWindowShowsAndCloses()
     {
         NewGame();
-        Do("UIManager ShowStatusInfoWindow 1");
+        Do("UIManager OpenCharWindow", "UIManager ShowStatusInfoWindow 1");
         Assert.True(Shown("UIManager.statHelpBoard"));
         Assert.Equal(("Defence", "Your chance to dodge an enemy attack."), (TextOf("UIManager.titleStatInfo"), TextOf("UIManager.textStatInfo")));
         Do("UIManager CloseStatusInfoWindow");
@@ -394,22 +406,26 @@ public class LobbyTests : Play
     public void AbilityUpgradeCostsRiseAndStopAtLevelFour()
     {
         Lobby(("skill0", 2), ("skill3", 4), ("currentHonorPoint", 24));
+        Do("UIManager OpenSkillCustomWindow");
         Assert.Equal("10", TextOf("UIManager.abilityUpPoint"));
         Do("UIManager UpgradeAbility");
         Assert.Equal(("3", "15", 14, "UIManager.lobbySfx[1]"), (TextOf("UIManager.abilityLevel"), TextOf("UIManager.abilityUpPoint"), Pref("currentHonorPoint"), Clip()));
+        Assert.Equal(("+16%", "+20%"), (TextOf("UIManager.accuracy"), TextOf("UIManager.damage")));
         Do("UIManager UpgradeAbility");
         Assert.Equal((3, 14, 14, "UIManager.lobbySfx[3]"), (PlayerData.skillLevel[0], PlayerData.currentHonorPoint, Pref("currentHonorPoint"), Clip()));
         Assert.True(Shown("UIManager.btn_AbilityUp"));
         Do("UIManager ShowThisAbility 3");
         Assert.Equal("4", TextOf("UIManager.abilityLevel"));
         Assert.False(Shown("UIManager.btn_AbilityUp") || Shown("UIManager.abilityUpPoint"));
+        Do("click UIManager.btn_AbilityUp");
+        Assert.Equal((4, 14), (Pref("skill3"), Pref("currentHonorPoint")));
     }
 
     [Fact]
     public void EquipNeedsTheArmingStepAndMarksFollowTheSlots()
     {
         NewGame();
-        Do("UIManager ShowThisAbility 1");
+        Do("UIManager OpenSkillCustomWindow", "UIManager ShowThisAbility 1");
         Assert.False(Shown("UIManager.btn_AbilityEquip"));
         Do("UIManager ShowThisAbility 5", "UIManager SetSpellSlot 0");
         Assert.Equal(new[] { 0, 1, 2 }, PlayerData.currentSkill);
@@ -437,12 +453,12 @@ public class LobbyTests : Play
             Lobby(("rewardPanel" + panel, 1));
             Assert.True(Shown("UIManager.rewardPanel[" + panel + "]"));
             Assert.Equal(((15 + pay).ToString(), 15 + pay, 2), (TextOf("UIManager.mainHonorText"), Pref("currentHonorPoint"), Pref("rewardPanel" + panel)));
-            Assert.Equal(Enumerable.Range(3, 4).Select(s => s == slot), Enumerable.Range(3, 4).Select(s => Shown("UIManager.slotObject[" + s + "]")));
-            Assert.Equal(Enumerable.Range(0, 5).Select(b => b == trait), Enumerable.Range(0, 5).Select(b => Shown("UIManager.skillBtn[" + b + "]")));
+            Assert.Equal(Enumerable.Range(3, 4).Select(s => s == slot), Enumerable.Range(3, 4).Select(s => On("UIManager.slotObject[" + s + "]")));
+            Assert.Equal(Enumerable.Range(0, 5).Select(b => b == trait), Enumerable.Range(0, 5).Select(b => On("UIManager.skillBtn[" + b + "]")));
             Continue();
             Assert.False(Shown("UIManager.rewardPanel[" + panel + "]"));
             Assert.Equal((15 + pay).ToString(), TextOf("UIManager.mainHonorText"));
-            if (slot >= 0) Assert.True(Shown("UIManager.slotObject[" + slot + "]"));
+            if (slot >= 0) Assert.True(On("UIManager.slotObject[" + slot + "]"));
         }
     }
 
@@ -450,7 +466,7 @@ public class LobbyTests : Play
     public void BossButtonOpensAfterTheChaptersNineQuests()
     {
         Lobby(Cleared(0, 1, 2, 3, 4, 5, 6, 7, 8, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24, 25, 26, 27, 28, 30, 31, 32, 33, 34, 35, 36, 37));
-        Assert.Equal(new[] { true, false, true, false }, new[] { 10, 20, 30, 40 }.Select(n => Shown("StageManager.stageBtn" + n)));
+        Assert.Equal(new[] { true, false, true, false }, new[] { 9, 19, 29, 39 }.Select(n => On("UIManager.questSlot[" + n + "]")));
     }
 
     [Fact]

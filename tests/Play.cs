@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -51,6 +52,8 @@ public abstract class Play : IDisposable
     protected static T Get<T>(string name) where T : class => Host.Find(name).GetComponent<T>();
     protected static string TextOf(string name) => Get<Text>(name).text;
     protected static bool Shown(string name) => Host.Find(name).activeInHierarchy;
+    /// <summary>The objects whose texts `show` lists, an array's once.</summary>
+    protected static string[] Listed() => Host.Texts().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(l => l.Split('[', ':')[0]).Distinct().ToArray();
 
     /// <summary>A new game from the title, in the lobby once its fade-in is over.</summary>
     protected static void NewGame()
