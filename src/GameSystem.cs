@@ -42,6 +42,8 @@ public class GameSystem : MonoBehaviour
     public bool skillBtnReady;
     public bool isBlockMove;
     public bool isEnemyAttack;
+    // Set by TurnDown until the queued attacks are over or the next wave is in; a stage clear leaves it set.
+    public bool isTurnRunning;
 
     // 퀘스트 테이블 행 (stage-1)
     Dictionary<string, object> questRow;
@@ -112,6 +114,10 @@ public class GameSystem : MonoBehaviour
 
     public void PauseGame()
     {
+        if (currentPlayer.targetModeOn)
+        {
+            return;
+        }
         pausePanel.SetActive(true);
         isBlockMove = true;
     }
@@ -134,7 +140,7 @@ public class GameSystem : MonoBehaviour
     // Tile tap: gain one mana and spend the turn.
     public void OnClick()
     {
-        if (isBlockMove || isEnemyAttack)
+        if (isBlockMove || isEnemyAttack || isTurnRunning || pausePanel.activeSelf || currentPlayer.targetModeOn)
         {
             return;
         }
@@ -157,7 +163,7 @@ public class GameSystem : MonoBehaviour
     {
         int spell = PlayerData.currentSkill[slot];
 
-        if (currentPlayer.targetModeOn)
+        if (isBlockMove || isEnemyAttack || isTurnRunning || pausePanel.activeSelf || currentPlayer.targetModeOn)
         {
             return;
         }
@@ -193,6 +199,7 @@ public class GameSystem : MonoBehaviour
     // queued enemy attacks run.
     public void TurnDown()
     {
+        isTurnRunning = true;
         turnCount++;
         currentGameUi.turnText.text = turnCount.ToString();
 
@@ -232,6 +239,8 @@ public class GameSystem : MonoBehaviour
     {
         for (int i = 0; i < enemyAttackList.Count; i++)
         {
+            // While paused, the next attack waits.
+            yield return new WaitUntil(() => !pausePanel.activeSelf);
             NpcAttackList entry = enemyAttackList[i];
             Enemy enemy = currentEnemy[entry.enemyNum].transform.GetChild(0).GetComponent<Enemy>();
 
@@ -247,6 +256,7 @@ public class GameSystem : MonoBehaviour
             }
         }
         enemyAttackList.Clear();
+        isTurnRunning = false;
     }
 
     // After the death animation, brings in the next wave or, after the last one, clears the stage.
@@ -277,6 +287,7 @@ public class GameSystem : MonoBehaviour
                 enemy.atkBuffTurn = enemy.defBuffTurn = enemy.dmgBuffTurn = enemy.atkDebuffTurn = enemy.defDebuffTurn = enemy.dmgDebuffTurn = 0;
             }
             TileCollisionEnable();
+            isTurnRunning = false;
         }
         else
         {
@@ -288,6 +299,7 @@ public class GameSystem : MonoBehaviour
     void StageClear()
     {
         TileCollisionDisable();
+        stopIcon.SetActive(false);
 
         int stage = StageManager.currentStageNum;
         bool first = !StageData.stageCleared[stage - 1];
@@ -327,6 +339,7 @@ public class GameSystem : MonoBehaviour
     {
         TileCollisionDisable();
         SkillCollisionDisable();
+        stopIcon.SetActive(false);
         gameOverPanel.SetActive(true);
     }
 
@@ -334,6 +347,7 @@ public class GameSystem : MonoBehaviour
     {
         currentPlayer.RevivePlayerHp();
         gameOverPanel.SetActive(false);
+        stopIcon.SetActive(true);
         TileCollisionEnable();
         SkillCollisionEnable();
     }

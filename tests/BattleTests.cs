@@ -47,6 +47,7 @@ public class BattleTests : Play
         Assert.Equal(("Slime", "10", "3"), (E(0).currentMobName, TextOf("Enemy0.healthText"), TextOf("Enemy0.turnText")));
         Assert.Equal(("Giant rat", "12", "3"), (E(1).currentMobName, TextOf("Enemy1.healthText"), TextOf("Enemy1.turnText")));
         Assert.False(Shown("EnemySlot2"));
+        Assert.All(new[] { "Buff", "Debuff", "Poison", "Bleed" }, s => Assert.Equal(0f, Alpha($"Player.current{s}Icon")));
         Assert.Equal(new[] { "50", "0", "10" }, new[] { "text_PlayerHP", "manaText", "maxManaText" }.Select(f => TextOf("Player." + f)));
         Assert.Equal(new[] { "10", "5", "8", "1" }, Enumerable.Range(0, 4).Select(i => TextOf($"GameUI.playerStat[{i}]")));
         Assert.Equal("1/1", TextOf("GameUI.battleProgress"));
@@ -175,6 +176,11 @@ public class BattleTests : Play
         E(0).myHealth = E(1).myHealth = 1;
         P.currentMana = 4;
         Do("wait 1.1", "click Button_Skill2", "Enemy1 OnMouseDown", "wait 2.1");
+        Assert.False(Shown("GameUI.newEnemyText") || Shown("GameSystem.stopIcon"));
+        Do("GameSystem ResumeGame");
+        Tap();
+        Do("wait 2.1");
+        Assert.Equal("2", TextOf("GameUI.turnText"));
         Assert.True(Shown("GameSystem.clearPanel"));
         Assert.Equal(1, PlayerPrefs.GetInt("1stgCleared"));
         Assert.True(StageData.stageCleared[1]);
@@ -271,6 +277,27 @@ public class BattleTests : Play
         Assert.False(Shown("GameSystem.pausePanel"));
         Tap();
         Assert.Equal("1", TextOf("Player.manaText"));
+
+        // A skill waiting for its target holds the tiles and the stop icon.
+        Tap();
+        Do("click Button_Skill1", "click GameSystem.stopIcon");
+        Tap();
+        Assert.False(Shown("GameSystem.pausePanel"));
+        Assert.Equal(("2", "2"), (TextOf("GameUI.turnText"), TextOf("Player.manaText")));
+
+        // Paused in the first of two queued attacks: the next waits. Paused in the last: no tap or skill counts.
+        Do("Enemy0 OnMouseDown", "wait 0.1", "click GameSystem.stopIcon", "wait 6");
+        Assert.Equal(("3", "0"), (TextOf("Enemy0.turnText"), TextOf("Enemy1.turnText")));
+        Assert.False(Shown("GameUI.enemyAbilityBoard[1]"));
+        Do("click Button_Resume", "wait 0.1", "click GameSystem.stopIcon");
+        P.currentMana = 3;
+        Tap(150);
+        Do("click Button_Skill3");
+        Assert.Equal(("3", 3, "3"), (TextOf("GameUI.turnText"), P.currentMana, TextOf("Enemy1.turnText")));
+        Do("click Button_Resume");
+
+        Do("click GameSystem.stopIcon", "click Button_PauseGiveUp", "wait 1.1");
+        Assert.Equal("Main", Host.CurrentScene);
     }
 }
 
@@ -365,7 +392,9 @@ public class BattleRuleTests : Play
     [Fact]
     public void PoisonHurtsTheEnemyFourAndThePlayerTwoEachTurnUntilItEnds()
     {
-        Battle(2);
+        NewGame();
+        PlayerData.currentSkill[0] = 6;
+        StartQuest(2);
         Calm();
         E(0).myHealth = 20;
         E(0).getPoison();
@@ -380,6 +409,13 @@ public class BattleRuleTests : Play
         Tap(2);
         Assert.Equal(("8", "46"), (TextOf("Enemy0.healthText"), TextOf("Player.text_PlayerHP")));
         Assert.Equal(0f, Alpha("Icon_Poison1"));
+
+        // A Poison arrow that hits always poisons and deals its damage, then the poison ticks.
+        E(1).myHealth = 20;
+        P.currentAtk = SureAtk;
+        P.currentMana = 3;
+        Do("wait 1.1", "click Button_Skill1", "Enemy1 OnMouseDown");
+        Assert.Equal(("9", true), (TextOf("Enemy1.healthText"), E(1).isPoisoned));
     }
 
     [Fact]
@@ -389,17 +425,21 @@ public class BattleRuleTests : Play
         P.currentDef = 0;
         E(0).attackTurn = E(1).attackTurn = 1;
         Tap();
-        Do("wait 1.6");
+        P.currentMana = 3;
+        // Taps and a skill, every other frame from the first attack to the last, do nothing.
+        void Stray(int n) { for (int i = 0; i < n; i++) Do("Tile0 OnMouseUp", "GameSystem UseSkill 2"); }
+        Stray(40);
         Assert.True(Shown("GameUI.enemyAbilityBoard[0]"));
         Assert.False(Shown("GameUI.enemyAbilityBoard[1]"));
-        Do("wait 1.3");
+        Stray(33);
         Assert.Equal("47", TextOf("Player.text_PlayerHP"));
-        Do("wait 2.8");
+        Stray(66);
+        Do("wait 0.2");
         Assert.Equal("45", TextOf("Player.text_PlayerHP"));
+        Assert.Equal(("1", 3, 3, 3), (TextOf("GameUI.turnText"), P.currentMana, E(0).attackTurn, E(1).attackTurn));
 
         P.currentHP = 3;
-        E(0).attackTurn = E(1).attackTurn = 1;
-        Tap();
+        Tap(3);
         Do("wait 6");
         Assert.Equal("0", TextOf("Player.text_PlayerHP"));
         Assert.Equal((3, "3"), (E(1).attackTurn, TextOf("Enemy1.turnText")));
@@ -475,6 +515,7 @@ public class BattleRuleTests : Play
         P.currentHP = 0;
         Do("wait 0.1");
         Assert.True(Shown("GameSystem.gameOverPanel"));
+        Assert.False(Shown("GameSystem.stopIcon"));
         Obj("GameSystem.gameOverPanel").SetActive(false);
         Do("wait 0.5");
         Assert.False(Shown("GameSystem.gameOverPanel"));
@@ -483,6 +524,7 @@ public class BattleRuleTests : Play
         Do("click Button_Revive");
         Assert.False(Shown("GameSystem.gameOverPanel"));
         Assert.Equal("50", TextOf("Player.text_PlayerHP"));
+        Assert.True(Shown("GameSystem.stopIcon"));
         Assert.Equal(1f, Obj("Player.currentHpBar").transform.localScale.x);
         Tap();
         Assert.Equal("1", TextOf("Player.manaText"));
