@@ -137,10 +137,16 @@ public class GameSystem : MonoBehaviour
         StartInactiveBattle();
     }
 
+    // Taps and skills wait while the tiles are blocked, a turn runs, the game is paused or a skill waits for its target.
+    bool IsInputHeld()
+    {
+        return isBlockMove || isEnemyAttack || isTurnRunning || pausePanel.activeSelf || currentPlayer.targetModeOn;
+    }
+
     // Tile tap: gain one mana and spend the turn.
     public void OnClick()
     {
-        if (isBlockMove || isEnemyAttack || isTurnRunning || pausePanel.activeSelf || currentPlayer.targetModeOn)
+        if (IsInputHeld())
         {
             return;
         }
@@ -163,7 +169,7 @@ public class GameSystem : MonoBehaviour
     {
         int spell = PlayerData.currentSkill[slot];
 
-        if (isBlockMove || isEnemyAttack || isTurnRunning || pausePanel.activeSelf || currentPlayer.targetModeOn)
+        if (IsInputHeld())
         {
             return;
         }

@@ -9,13 +9,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        string objectName;
-        // As in Unity, a component's name is its object's name.
-        public string name
-        {
-            get => this is Component c && c.gameObject != null ? c.gameObject.name : objectName;
-            set { if (this is Component c && c.gameObject != null) c.gameObject.name = value; else objectName = value; }
-        }
+        public virtual string name { get; set; }
         internal bool destroyed;
 
         // Unity's objects read as false once destroyed.
@@ -157,6 +151,8 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject;
+        // As in Unity, a component's name is its object's name.
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
