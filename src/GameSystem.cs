@@ -137,10 +137,11 @@ public class GameSystem : MonoBehaviour
         StartInactiveBattle();
     }
 
-    // Taps and skills wait while the tiles are blocked, a turn runs, the game is paused or a skill waits for its target.
+    // Taps and skills wait while the tiles are blocked, a turn runs, the game is paused, a tutorial step is open
+    // or a skill waits for its target.
     bool IsInputHeld()
     {
-        return isBlockMove || isEnemyAttack || isTurnRunning || pausePanel.activeSelf || currentPlayer.targetModeOn;
+        return isBlockMove || isEnemyAttack || isTurnRunning || pausePanel.activeSelf || currentGameUi.panel_Tutorial.activeSelf || currentPlayer.targetModeOn;
     }
 
     // Tile tap: gain one mana and spend the turn.
@@ -164,12 +165,12 @@ public class GameSystem : MonoBehaviour
         TurnDown();
     }
 
-    // Skill button for slot 0..2. Player.BuffMode and Player.TargettingDelay call TurnDown.
+    // Skill button for slot 0..2; an empty slot (below 0) casts nothing. Player.BuffMode and Player.TargettingDelay call TurnDown.
     public void UseSkill(int slot)
     {
         int spell = PlayerData.currentSkill[slot];
 
-        if (IsInputHeld())
+        if (spell < 0 || IsInputHeld())
         {
             return;
         }
@@ -270,6 +271,8 @@ public class GameSystem : MonoBehaviour
     {
         // Enemy hides its UI 0.5 s after dying and its death clip deactivates it 1 s after.
         yield return new WaitForSeconds(2.0f);
+        // The next wave or the clear waits for Resume, and for Revive if the player went down too.
+        yield return new WaitUntil(() => !pausePanel.activeSelf && currentPlayer.currentHP > 0);
 
         if (currentWave < waveCount)
         {

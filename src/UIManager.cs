@@ -1674,13 +1674,14 @@ public class UIManager : MonoBehaviour
 		mainHonotText1.text=PlayerData.currentHonorPoint.ToString();
 		mainHonotText2.text=PlayerData.currentHonorPoint.ToString();
         
-		// Equipped abilities are restored from "currentSkill"+slot. An absent key reads as 0.
+		// Equipped abilities are restored from "currentSkill"+slot. An absent key reads as 0; an emptied slot (-1) shows the empty-slot icon.
 		for(int i=0;i<3;i++)
 		{
 		  int calNum=PlayerPrefs.GetInt("currentSkill"+i);	
 		  PlayerData.currentSkill[i]=calNum;
-		  mainAbilityIcon[i].sprite=Resources.Load<Sprite>("Icons/ability_"+calNum);
-		  myCustomSpell[i].GetComponent<Image>().sprite=Resources.Load<Sprite>("Icons/ability_"+calNum);
+		  string icon=calNum<0 ? "UI/ui_AbilityIconDefault" : "Icons/ability_"+calNum;
+		  mainAbilityIcon[i].sprite=Resources.Load<Sprite>(icon);
+		  myCustomSpell[i].GetComponent<Image>().sprite=Resources.Load<Sprite>(icon);
 		}
 
 		for(int i=0;i<40;i++)

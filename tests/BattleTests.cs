@@ -244,10 +244,14 @@ public class BattleTests : Play
         Assert.False(Shown("GameUI.panel_Tutorial"));
         Assert.True(Shown("GameSystem.stopIcon"));
 
+        // Step 4 opens in the turn that Enemy0 attacks; its attack's end does not free the tiles under the panel.
+        E(0).attackTurn = 2;
         Tap(2);
         Assert.True(Shown("GameUI.panel_Tutorial") && Shown("GameUI.obj_Tutorial[4]"));
+        Do("wait 3");
+        Calm();
         Tap();
-        Assert.Equal("2", TextOf("Player.manaText"));
+        Assert.Equal(("2", "2"), (TextOf("Player.manaText"), TextOf("GameUI.turnText")));
         Tutorial(2);
         Assert.True(Shown("GameUI.obj_Tutorial[6]"));
         Tutorial(1);
@@ -300,8 +304,18 @@ public class BattleTests : Play
         Assert.Equal(("3", 3, "3"), (TextOf("GameUI.turnText"), P.currentMana, TextOf("Enemy1.turnText")));
         Do("click Button_Resume");
 
-        Do("click GameSystem.stopIcon", "click Button_PauseGiveUp", "wait 1.1");
+        // A pause after the killing blow holds the wave change, and the clear, until Resume; Give up leaves the stage uncleared.
+        E(0).myHealth = E(1).myHealth = 0;
+        Tap();
+        Do("click GameSystem.stopIcon", "wait 2.1");
+        Assert.Equal("1/2", TextOf("GameUI.battleProgress"));
+        Do("click Button_Resume", "wait 0.1");
+        Assert.Equal("2/2", TextOf("GameUI.battleProgress"));
+        E(0).myHealth = E(1).myHealth = 0;
+        Tap();
+        Do("click GameSystem.stopIcon", "wait 2.1", "click Button_PauseGiveUp", "wait 1.1");
         Assert.Equal("Main", Host.CurrentScene);
+        Assert.False(StageData.stageCleared[1]);
     }
 }
 
@@ -532,9 +546,16 @@ public class BattleRuleTests : Play
         Assert.Equal(1f, Obj("Player.currentHpBar").transform.localScale.x);
         Tap();
         Assert.Equal("1", TextOf("Player.manaText"));
+
+        // Down in the turn the last enemy dies: only the game-over panel, and Revive brings the clear.
+        ClearWaves(1);
+        E(0).myHealth = E(1).myHealth = 0;
+        Tap();
         P.currentHP = 0;
-        Do("wait 0.1");
-        Assert.True(Shown("GameSystem.gameOverPanel"));
+        Do("wait 2.1");
+        Assert.True(Shown("GameSystem.gameOverPanel") && !Shown("GameSystem.clearPanel"));
+        Do("click Button_Revive", "wait 0.1");
+        Assert.True(Shown("GameSystem.clearPanel") && !Shown("GameSystem.stopIcon"));
     }
 
     [Fact]

@@ -157,7 +157,7 @@ public class LobbyTests : Play
         Assert.Equal(new[] { "Guard", "Raises armour for a few turns.", "1", "3", "+2", "2", "5" },
             new[] { "selectedSpellName", "selectedSpellInfo", "abilityLevel", "manaCost", "armBuff", "buffTurns", "abilityUpPoint" }.Select(t => TextOf("UIManager." + t)));
         Assert.True(Shown("UIManager.armBuff") && Shown("UIManager.title_turns"));
-        Assert.False(Shown("UIManager.accuracy") || Shown("UIManager.dmgBuff"));
+        Assert.False(Shown("UIManager.accuracy") || Shown("UIManager.dmgBuff") || Host.Texts().Contains(": Accuracy"));
         Assert.Equal((1f, 0.5f), (Alpha("UIManager.slotObject[2]"), Alpha("UIManager.slotObject[0]")));
         Do("click UIManager.btn_AbilityUp");
         Assert.Equal(new[] { "2", "+3", "10", "10" },
@@ -187,6 +187,11 @@ public class LobbyTests : Play
         Assert.True(Shown("UIManager.btn_AbilityEquip"));
         Continue();
         Assert.Equal(new[] { 0, -1, 2 }, PlayerData.currentSkill);
+        Assert.Equal("UI/ui_AbilityIconDefault", Get<Image>("UIManager.mainAbilityIcon[1]").sprite.name);
+        // The empty slot's skill button casts nothing.
+        StartQuest(2);
+        Do("Tile0 OnMouseUp", "Tile0 OnMouseUp", "wait 0.1", "click Button_Skill2", "Enemy0 OnMouseDown");
+        Assert.Equal("2", TextOf("Player.manaText"));
     }
 
     [Fact]
@@ -416,7 +421,7 @@ public class LobbyTests : Play
         Assert.True(Shown("UIManager.btn_AbilityUp"));
         Do("UIManager ShowThisAbility 3");
         Assert.Equal("4", TextOf("UIManager.abilityLevel"));
-        Assert.False(Shown("UIManager.btn_AbilityUp") || Shown("UIManager.abilityUpPoint"));
+        Assert.False(Shown("UIManager.btn_AbilityUp") || Shown("UIManager.abilityUpPoint") || Host.Texts().Contains(": Upgrade"));
         Do("click UIManager.btn_AbilityUp");
         Assert.Equal((4, 14), (Pref("skill3"), Pref("currentHonorPoint")));
     }
