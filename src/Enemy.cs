@@ -371,7 +371,8 @@ public class Enemy : MonoBehaviour
 
         //총 확률
         int total = totalAtkChance + currentPlayer.GetComponent<Player>().currentDef;
-        int temp = Random.Range(1, total);
+        // Range(1, total + 1) returns 1..total, so the attack hits totalAtkChance times in total.
+        int temp = Random.Range(1, total + 1);
 
         if (temp <= totalAtkChance)
         {

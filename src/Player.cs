@@ -570,28 +570,28 @@ public class Player: MonoBehaviour {
 					int poisonAtkChance = UnityEngine.Random.Range(1,100);
 					if(poisonAtkChance <= poisonAtk){
 						currentGameSystem.currentEnemy[targetNumber].transform.GetChild(0).GetComponent<Enemy>().getPoison();
-						// The damage passed is atkPoint-1; getDamage is given 1 and atkPoint-1 as
-						// its two arguments.
-						StartCoroutine(currentGameSystem.currentEnemy[targetNumber].transform.GetChild(0).GetComponent<Enemy>().getDamage(1,atkPoint-1));
-						if(spellLine == 0){
-							this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
-							this.currentGameSystem.sfxController.Play();
-						}else if(spellLine >= 1 && spellLine < 4){
-							this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[6];
-							this.currentGameSystem.sfxController.Play();
-						}else if(spellLine >= 4 && spellLine < 8){
-							this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
-							this.currentGameSystem.sfxController.Play();
-						}else if(spellLine >= 12 && spellLine < 16){
-							this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
-							this.currentGameSystem.sfxController.Play();
-						}else if(spellLine >= 16 && spellLine < 20){
-							this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
-							this.currentGameSystem.sfxController.Play();
-						}else if(spellLine >= 24 && spellLine < 28){
-							this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
-							this.currentGameSystem.sfxController.Play();
-						}
+					}
+					// A hit deals its damage whether or not it poisons. The damage passed is atkPoint-1;
+					// getDamage is given 1 and atkPoint-1 as its two arguments.
+					StartCoroutine(currentGameSystem.currentEnemy[targetNumber].transform.GetChild(0).GetComponent<Enemy>().getDamage(1,atkPoint-1));
+					if(spellLine == 0){
+						this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
+						this.currentGameSystem.sfxController.Play();
+					}else if(spellLine >= 1 && spellLine < 4){
+						this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[6];
+						this.currentGameSystem.sfxController.Play();
+					}else if(spellLine >= 4 && spellLine < 8){
+						this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
+						this.currentGameSystem.sfxController.Play();
+					}else if(spellLine >= 12 && spellLine < 16){
+						this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
+						this.currentGameSystem.sfxController.Play();
+					}else if(spellLine >= 16 && spellLine < 20){
+						this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
+						this.currentGameSystem.sfxController.Play();
+					}else if(spellLine >= 24 && spellLine < 28){
+						this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
+						this.currentGameSystem.sfxController.Play();
 					}
 
 				}else{
@@ -664,26 +664,26 @@ public class Player: MonoBehaviour {
 								int poisonAtkChance = UnityEngine.Random.Range(1,100);
 								if(poisonAtkChance <= poisonAtk){
 									currentGameSystem.currentEnemy[i].transform.GetChild(0).GetComponent<Enemy>().getPoison();
-									StartCoroutine(currentGameSystem.currentEnemy[i].transform.GetChild(0).GetComponent<Enemy>().getDamage(1,atkPoint-1));
-									if(spellLine == 0){
-										this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
-										this.currentGameSystem.sfxController.Play();
-									}else if(spellLine >= 1 && spellLine < 4){
-										this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[6];
-										this.currentGameSystem.sfxController.Play();
-									}else if(spellLine >= 4 && spellLine < 8){
-										this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
-										this.currentGameSystem.sfxController.Play();
-									}else if(spellLine >= 12 && spellLine < 16){
-										this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
-										this.currentGameSystem.sfxController.Play();
-									}else if(spellLine >= 16 && spellLine < 20){
-										this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
-										this.currentGameSystem.sfxController.Play();
-									}else if(spellLine >= 24 && spellLine < 28){
-										this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
-										this.currentGameSystem.sfxController.Play();
-									}
+								}
+								StartCoroutine(currentGameSystem.currentEnemy[i].transform.GetChild(0).GetComponent<Enemy>().getDamage(1,atkPoint-1));
+								if(spellLine == 0){
+									this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
+									this.currentGameSystem.sfxController.Play();
+								}else if(spellLine >= 1 && spellLine < 4){
+									this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[6];
+									this.currentGameSystem.sfxController.Play();
+								}else if(spellLine >= 4 && spellLine < 8){
+									this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
+									this.currentGameSystem.sfxController.Play();
+								}else if(spellLine >= 12 && spellLine < 16){
+									this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
+									this.currentGameSystem.sfxController.Play();
+								}else if(spellLine >= 16 && spellLine < 20){
+									this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
+									this.currentGameSystem.sfxController.Play();
+								}else if(spellLine >= 24 && spellLine < 28){
+									this.currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[0];
+									this.currentGameSystem.sfxController.Play();
 								}
 								
 							}else{

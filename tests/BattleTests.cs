@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -158,6 +160,22 @@ public class BattleTests : Play
         Assert.Equal("3", TextOf("Enemy1.turnText"));
         Tap();
         Assert.Equal("4", TextOf("Player.manaText"));
+
+        // One point of defence against one of attack blocks about half the attacks.
+        Calm();
+        E(0).atkChance = 1;
+        P.currentHP = 1000;
+        int hits = 0;
+        for (int i = 0; i < 20; i++)
+        {
+            int hp = P.currentHP;
+            P.currentDef = 1;
+            E(0).attackTurn = 1;
+            Tap();
+            Do("wait 3");
+            if (P.currentHP < hp) hits++;
+        }
+        Assert.InRange(hits, 1, 19);
     }
 
     [Fact]
@@ -434,6 +452,17 @@ public class BattleRuleTests : Play
         P.currentMana = 3;
         Do("wait 1.1", "click Button_Skill1", "Enemy1 OnMouseDown");
         Assert.Equal(("9", true), (TextOf("Enemy1.healthText"), E(1).isPoisoned));
+
+        // A hit whose poison roll fails still deals its damage, to one target or to all.
+        var table = (List<Dictionary<string, object>>)typeof(Player).GetField("abilityTable", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(P);
+        table[24]["poisonAtk"] = table[4]["poisonAtk"] = 0;
+        table[4]["poisonOn"] = 1;
+        E(0).myHealth = 20;
+        P.currentMana = 7;
+        Do("wait 1.1", "click Button_Skill1", "Enemy0 OnMouseDown");
+        Assert.Equal(("13", false), (TextOf("Enemy0.healthText"), E(0).isPoisoned));
+        Do("wait 1.1", "click Button_Skill2", "Enemy0 OnMouseDown");
+        Assert.Equal(("6", false), (TextOf("Enemy0.healthText"), E(0).isPoisoned));
     }
 
     [Fact]
