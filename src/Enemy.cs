@@ -74,7 +74,7 @@ public class Enemy : MonoBehaviour
         if(skillNum == 1)
         {
             // Skill 1 raises damage by 25% while health is at least half. Example: defaultAtk 10
-            // gives 13 (12.5 rounds to even, 12, in Mathf.RoundToInt). Other skill numbers change
+            // gives 12, as Mathf.RoundToInt rounds 12.5 to the even 12. Other skill numbers change
             // nothing.
             if(myHealth >= Mathf.RoundToInt(myMaxHp * 0.5f))
             {
@@ -123,24 +123,22 @@ public class Enemy : MonoBehaviour
             GetComponent<SpriteRenderer>().color = new Color(1, 1, 1);
 
 
-            int skillPoint = 0;
-
-            skillPoint = (int)currentGameSystem.mobTable[currentMobLine]["abilityNum"];
+            int skillPoint = (int)currentGameSystem.mobTable[currentMobLine]["abilityNum"];
 
             // Ability columns are numbered from 1, as "ability1" up to "ability" plus abilityNum.
             for (int i = 1; i < skillPoint + 1; i++)
             {
-                string temp = (string)currentGameSystem.mobTable[currentMobLine]["ability" + i];
-                int currentLine = FindAbilityLine(temp);
+                string abilityName = (string)currentGameSystem.mobTable[currentMobLine]["ability" + i];
+                int currentLine = FindAbilityLine(abilityName);
 
                 MobAbility newAbility = new MobAbility();
 
-                newAbility.currentName = temp;
+                newAbility.currentName = abilityName;
                 newAbility.currentNameKor = (string)mobAbilityTable[currentLine]["korName"];
                 newAbility.currentNameJpn = (string)mobAbilityTable[currentLine]["jpnName"];
-                newAbility.atkTransVal = ((float)mobAbilityTable[currentLine]["addAtk"]);
-                newAbility.defTransVal = ((float)mobAbilityTable[currentLine]["addDef"]);
-                newAbility.dmgTransVal = ((float)mobAbilityTable[currentLine]["addDmg"]);
+                newAbility.atkTransVal = (float)mobAbilityTable[currentLine]["addAtk"];
+                newAbility.defTransVal = (float)mobAbilityTable[currentLine]["addDef"];
+                newAbility.dmgTransVal = (float)mobAbilityTable[currentLine]["addDmg"];
                 
                 myAbility.Add(newAbility);
             }
@@ -370,11 +368,11 @@ public class Enemy : MonoBehaviour
         GetComponent<Animator>().SetTrigger("isAttack");
 
         //총 확률
-        int total = totalAtkChance + currentPlayer.GetComponent<Player>().currentDef;
+        int total = totalAtkChance + currentPlayer.currentDef;
         // Range(1, total + 1) returns 1..total, so the attack hits totalAtkChance times in total.
-        int temp = Random.Range(1, total + 1);
+        int hitRoll = Random.Range(1, total + 1);
 
-        if (temp <= totalAtkChance)
+        if (hitRoll <= totalAtkChance)
         {
             // 공격 사운드
             currentGameSystem.sfxController.clip = currentGameSystem.stageSfx[2];
@@ -382,8 +380,8 @@ public class Enemy : MonoBehaviour
 
             // 공격 할 때
             currentPlayer.currentPlayerUI.GetComponent<Animator>().SetTrigger("isHit");
-            // Same scaling for damage. Example: damage 10 with addDmg 0.25 gives 13 (12.5 rounds
-            // to even, 12).
+            // Same scaling for damage. Example: damage 10 with addDmg 0.25 gives 12, as 12.5
+            // rounds to the even 12.
             int tempDamage = damage + Mathf.RoundToInt(damage * myAbility[skillRoll].dmgTransVal);
             currentPlayer.GetDamage(tempDamage, delayTime, 1);
             int abilityLine = FindAbilityLine(myAbility[skillRoll].currentName);
@@ -393,8 +391,7 @@ public class Enemy : MonoBehaviour
             }
             if ((int)mobAbilityTable[abilityLine]["isDebuff"] == 1)
             {
-                string temp2 = (string)mobAbilityTable[abilityLine]["debuffType"];
-                currentPlayer.GetDebuff(temp2);
+                currentPlayer.GetDebuff((string)mobAbilityTable[abilityLine]["debuffType"]);
             }
 
 
@@ -665,7 +662,7 @@ public class Enemy : MonoBehaviour
 
         // The bar's x scale is the fraction of health left. Example: 5 damage at myMaxHp 20 takes
         // 0.25 off.
-        currentHpBar.GetComponent<Transform>().localScale -= new Vector3((float)hitPoint / (float)myMaxHp, 0, 0);
+        currentHpBar.GetComponent<Transform>().localScale -= new Vector3((float)hitPoint / myMaxHp, 0, 0);
         currentBattleLog.GetComponent<Text>().text = "-" + hitPoint.ToString();
 
         if (currentHpBar.GetComponent<Transform>().localScale.x <= 0)

@@ -199,8 +199,8 @@ public class Player: MonoBehaviour {
 		float tempoScale = currentMpBar.GetComponent<Transform>().localScale.x;
 		// maxMp is a float, so manaNum/maxMp divides as floats. Example: 3 mana out of a maximum
 		// of 10 takes 0.3 off the bar.
-		float percenttoHpBar = manaNum/this.maxMp;
-		tempoScale = tempoScale - percenttoHpBar;
+		float percenttoMpBar = manaNum/this.maxMp;
+		tempoScale = tempoScale - percenttoMpBar;
 		StartCoroutine(DecreaseSpBar(tempoScale));
 
 		this.currentMana = this.currentMana - manaNum;
@@ -383,15 +383,12 @@ public class Player: MonoBehaviour {
 	/// The mana cost comes from the row that matches the current skill level; see FindSpellLine.
 	/// </summary>
 	public int GetThisSkillMana(int skillNum){
-		int spellLine = 0;
-		spellLine = FindSpellLine(skillNum);
-		int manaConsume = (int)abilityTable [spellLine]["useMana"];
-		return manaConsume;
+		int spellLine = FindSpellLine(skillNum);
+		return (int)abilityTable [spellLine]["useMana"];
 	}
 
 	public void BuffMode(int spellNum){
-		int spellLine = 0;
-		spellLine = FindSpellLine(spellNum);
+		int spellLine = FindSpellLine(spellNum);
 
 		// TurnDown at the end of the method runs whether or not the row is a buff, so the turn is
 		// used up either way.
@@ -405,7 +402,7 @@ public class Player: MonoBehaviour {
 			}else if(spellNum == 5){
 				buffState.leftTurn = (int)abilityTable[spellLine]["burfDmgTurn"];
 			}
-			// myDmg is computed from currentDmg before line 358 raises it, so it matches the
+			// myDmg is computed from currentDmg before it is raised below, so it matches the
 			// amount added there. Example: currentDmg 10, burfDmg 0.3 gives 3, and currentDmg
 			// becomes 13.
 			buffState.myDmg = (int)(currentDmg * (float) abilityTable[spellLine]["burfDmg"]);
@@ -426,8 +423,7 @@ public class Player: MonoBehaviour {
 	}
 
 	public bool skillAttackCheck(int spellNum){
-		int spellLine = 0;
-		spellLine = FindSpellLine(spellNum);
+		int spellLine = FindSpellLine(spellNum);
 		// Any atkOn value other than 0 counts as an attacking skill.
 		if((int)abilityTable [spellLine] ["atkOn"] == 0){
 			return false;
@@ -439,8 +435,7 @@ public class Player: MonoBehaviour {
 	}
 
 	public int skillManaCheck(int skillNum){
-		int spellLine = 0;
-		spellLine = FindSpellLine(skillNum);
+		int spellLine = FindSpellLine(skillNum);
 		return (int)abilityTable [spellLine] ["useMana"];
 	}
 
@@ -449,9 +444,7 @@ public class Player: MonoBehaviour {
 		// method writes an enemy index into targetNumber, and it is set back to 9 near the end of
 		// the method.
 		yield return new WaitUntil(() => this.targetNumber != 9); 
-		int spellNum1 = spellNum;
-		int spellLine = 0;
-		spellLine = FindSpellLine (spellNum1);
+		int spellLine = FindSpellLine(spellNum);
 		
 
 		UseMana((int)abilityTable[spellLine]["useMana"]);
@@ -768,19 +761,16 @@ public class Player: MonoBehaviour {
 			this.currentHP = (int)this.maxHp;
 		}
 		this.text_PlayerHP.text = this.currentHP.ToString();
-		float percent = ((float)this.currentHP / this.maxHp) * 100;
+		float percent = (this.currentHP / this.maxHp) * 100;
 		this.currentHpBar.GetComponent<Transform>().localScale = new Vector3(percent*0.01f,1,1);
 	}
 
 	void Start () {
 		// The CSV tables load first, so the lookups in FindSpellLine have data. maxHp is taken
 		// from the starting HP.
-		List<Dictionary<string,object>> statData = CSVReader.Read("HansStat");
-		statTable = statData;
-		List<Dictionary<string,object>> traitData = CSVReader.Read("HansTrait");
-		traitTable = traitData;
-		List<Dictionary<string,object>> abilityData = CSVReader.Read("HansAbility");
-		abilityTable = abilityData;
+		statTable = CSVReader.Read("HansStat");
+		traitTable = CSVReader.Read("HansTrait");
+		abilityTable = CSVReader.Read("HansAbility");
 
 		this.isBleed = false;
 

@@ -33,13 +33,12 @@ public class SkillBtn : MonoBehaviour
             // slot 0, 2 uses slot 1, 3 uses slot 2.
             if (gameObject.name == "Button_Skill1")
             {
-                int currentSkill1 = 0;
                 // skillManaCheck returns the mana cost for the skill index in this slot.
-                currentSkill1 = currentPlayer.skillManaCheck(PlayerData.currentSkill[0]);
+                int skillMana1 = currentPlayer.skillManaCheck(PlayerData.currentSkill[0]);
 
                 // All three must hold: enough mana, no enemy attack in progress, and skillBtnReady
                 // set.
-                if ((currentPlayer.currentMana >= currentSkill1) && currentGameSystem.isEnemyAttack == false && currentGameSystem.skillBtnReady == true)
+                if ((currentPlayer.currentMana >= skillMana1) && currentGameSystem.isEnemyAttack == false && currentGameSystem.skillBtnReady == true)
                 {
                     gameObject.GetComponent<UnityEngine.UI.Image>().color = new Color(1f, 1f, 1f, 1f);
                     gameObject.GetComponent<UnityEngine.UI.Button>().enabled = true;
@@ -55,10 +54,9 @@ public class SkillBtn : MonoBehaviour
             // A button with any other name is never enabled by this script.
             if (gameObject.name == "Button_Skill2")
             {
-                int currentSkill2 = 0;
-                currentSkill2 = currentPlayer.skillManaCheck(PlayerData.currentSkill[1]);
+                int skillMana2 = currentPlayer.skillManaCheck(PlayerData.currentSkill[1]);
 
-                if ((currentPlayer.currentMana >= currentSkill2) && currentGameSystem.isEnemyAttack == false && currentGameSystem.skillBtnReady == true)
+                if ((currentPlayer.currentMana >= skillMana2) && currentGameSystem.isEnemyAttack == false && currentGameSystem.skillBtnReady == true)
                 {
                     gameObject.GetComponent<UnityEngine.UI.Image>().color = new Color(1f, 1f, 1f, 1f);
                     gameObject.GetComponent<UnityEngine.UI.Button>().enabled = true;
@@ -72,10 +70,9 @@ public class SkillBtn : MonoBehaviour
 
             if (gameObject.name == "Button_Skill3")
             {
-                int currentSkill3 = 0;
-                currentSkill3 = currentPlayer.skillManaCheck(PlayerData.currentSkill[2]);
+                int skillMana3 = currentPlayer.skillManaCheck(PlayerData.currentSkill[2]);
 
-                if ((currentPlayer.currentMana >= currentSkill3) && currentGameSystem.isEnemyAttack == false && currentGameSystem.skillBtnReady == true)
+                if ((currentPlayer.currentMana >= skillMana3) && currentGameSystem.isEnemyAttack == false && currentGameSystem.skillBtnReady == true)
                 {
                     gameObject.GetComponent<UnityEngine.UI.Image>().color = new Color(1f, 1f, 1f, 1f);
                     gameObject.GetComponent<UnityEngine.UI.Button>().enabled = true;
