@@ -109,7 +109,7 @@ public class GameUI : MonoBehaviour {
 			// all three together.
 			stageText[0].text = (string)(languageTable [53] ["kor"]);
 			stageText[1].text = (string)(languageTable [54] ["kor"]);
-			playerDefenseText.GetComponent<Text> ().text = (string)(languageTable [93] ["kor"]); ;
+			playerDefenseText.GetComponent<Text> ().text = (string)(languageTable [93] ["kor"]);
 
 			for (int i = 55; i < 61; i++) {
 				playerStatTitles [i - 55].text = (string)languageTable [i] ["kor"];
@@ -252,10 +252,10 @@ public class GameUI : MonoBehaviour {
 				enemy1Stat [0].text = (string)(currentGameSystem.mobTable [thisEnemyScript.currentMobLine] ["mobNameJpn"]);
 			}
 
-			enemy1Stat[1].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().atkChance.ToString();
-			enemy1Stat[2].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().defChance.ToString();
-			enemy1Stat[3].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().damage.ToString();
-			enemy1Stat[4].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().arm.ToString();
+			enemy1Stat[1].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().atkChance.ToString();
+			enemy1Stat[2].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().defChance.ToString();
+			enemy1Stat[3].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().damage.ToString();
+			enemy1Stat[4].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().arm.ToString();
 
 		}
 		if (enemyNum == 1) {
@@ -269,10 +269,10 @@ public class GameUI : MonoBehaviour {
 				enemy2Stat [0].text = (string)(currentGameSystem.mobTable [thisEnemyScript.currentMobLine] ["mobNameJpn"]);
 			}
 
-			enemy2Stat[1].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().atkChance.ToString();
-			enemy2Stat[2].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().defChance.ToString();
-			enemy2Stat[3].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().damage.ToString();
-			enemy2Stat[4].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().arm.ToString();
+			enemy2Stat[1].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().atkChance.ToString();
+			enemy2Stat[2].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().defChance.ToString();
+			enemy2Stat[3].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().damage.ToString();
+			enemy2Stat[4].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().arm.ToString();
 
 		}
 		else if (enemyNum == 2) {
@@ -286,10 +286,10 @@ public class GameUI : MonoBehaviour {
 				enemy3Stat [0].text = (string)(currentGameSystem.mobTable [thisEnemyScript.currentMobLine] ["mobNameJpn"]);
 			}
 
-			enemy3Stat[1].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().atkChance.ToString();
-			enemy3Stat[2].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().defChance.ToString();
-			enemy3Stat[3].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().damage.ToString();
-			enemy3Stat[4].text = currentGameSystem.currentEnemy[(int)enemyNum].transform.GetChild(0).GetComponent<Enemy>().arm.ToString();
+			enemy3Stat[1].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().atkChance.ToString();
+			enemy3Stat[2].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().defChance.ToString();
+			enemy3Stat[3].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().damage.ToString();
+			enemy3Stat[4].text = currentGameSystem.currentEnemy[enemyNum].transform.GetChild(0).GetComponent<Enemy>().arm.ToString();
 		}
 	}
 
@@ -345,8 +345,7 @@ public class GameUI : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// The table has to be loaded before switchStageLanguage, which reads rows from it.
-		List<Dictionary<string, object>> languageData = CSVReader.Read ("LanguageData");
-		languageTable = languageData;
+		languageTable = CSVReader.Read ("LanguageData");
 
 		isPlayerStatBoardOn = false;
 		isEnemyStatBoardOn = false;

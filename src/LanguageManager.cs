@@ -434,8 +434,7 @@ public class LanguageManager : MonoBehaviour
 	void Start()
 	{
 		// The table has to be loaded before any Set method runs, since all of them index it.
-		List<Dictionary<string,object>> languageData = CSVReader.Read ("LanguageData");
-		languageTable = languageData;
+		languageTable = CSVReader.Read ("LanguageData");
 
 		// A missing key reads as 0, so English is applied on first run. A stored value other than
 		// 0–2 applies nothing and leaves the labels as they are. Each Set method writes the same

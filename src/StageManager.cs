@@ -206,8 +206,7 @@ public class StageManager : MonoBehaviour
     void Start()
     {
         // Quest data must load before the boss checks and any ShowQuestStat call.
-        List<Dictionary<string, object>> data = CSVReader.Read("QuestData");
-        questData = data;
+        questData = CSVReader.Read("QuestData");
 
         // Resets the static selection each time the scene starts.
         currentStageNum = 0;

@@ -18,7 +18,7 @@ public class TitleManager : MonoBehaviour
     public AudioSource sfxController;
 
 
-    public List<Dictionary<string, object>> languageTable1 = new List<Dictionary<string, object>>();
+    public List<Dictionary<string, object>> languageTable = new List<Dictionary<string, object>>();
 
     /// <summary>
     /// On first run the language comes from the system language: 1 Korean, 2 Japanese, otherwise 0
@@ -56,14 +56,14 @@ public class TitleManager : MonoBehaviour
             // offsets must match the CSV.
             for (int i = 0; i < 4; i++)
             {
-                titleTexts[i].text = (string)languageTable1[i + 43]["eng"];
+                titleTexts[i].text = (string)languageTable[i + 43]["eng"];
             }
 
 
             for (int i = 0; i < 3; i++)
             {
 
-                resetTexts[i].text = (string)languageTable1[i + 94]["eng"];
+                resetTexts[i].text = (string)languageTable[i + 94]["eng"];
 
             }
 
@@ -76,14 +76,14 @@ public class TitleManager : MonoBehaviour
             for (int i = 0; i < 4; i++)
             {
 
-                titleTexts[i].text = (string)languageTable1[i + 43]["kor"];
+                titleTexts[i].text = (string)languageTable[i + 43]["kor"];
 
             }
 
             for (int i = 0; i < 3; i++)
             {
 
-                resetTexts[i].text = (string)languageTable1[i + 94]["kor"];
+                resetTexts[i].text = (string)languageTable[i + 94]["kor"];
 
             }
 
@@ -97,14 +97,14 @@ public class TitleManager : MonoBehaviour
             for (int i = 0; i < 4; i++)
             {
 
-                titleTexts[i].text = (string)languageTable1[i + 43]["jpn"];
+                titleTexts[i].text = (string)languageTable[i + 43]["jpn"];
 
             }
 
             for (int i = 0; i < 3; i++)
             {
 
-                resetTexts[i].text = (string)languageTable1[i + 94]["jpn"];
+                resetTexts[i].text = (string)languageTable[i + 94]["jpn"];
 
             }
 
@@ -342,8 +342,7 @@ public class TitleManager : MonoBehaviour
     {
 
         // The language table must load before SwitchLanguage indexes into it.
-        List<Dictionary<string, object>> data = CSVReader.Read("LanguageData");
-        languageTable1 = data;
+        languageTable = CSVReader.Read("LanguageData");
 
         SwitchLanguage();
 

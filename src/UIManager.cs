@@ -128,54 +128,54 @@ public class UIManager : MonoBehaviour
 		{
 			if(currentLanguageNum==0)
 			{
-                titleStatInfo.text=(string)currentLanguageManager.languageTable[106]["eng"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[107]["eng"];;
+                titleStatInfo.text=(string)currentLanguageManager.languageTable[106]["eng"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[107]["eng"];
 			}
 			else if(currentLanguageNum==1)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[106]["kor"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[107]["kor"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[106]["kor"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[107]["kor"];
 			}
 			else if(currentLanguageNum==2)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[106]["jpn"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[107]["jpn"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[106]["jpn"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[107]["jpn"];
 			}
 		}
 		else if(infoNum==1)
 		{
 			if(currentLanguageNum==0)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[108]["eng"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[109]["eng"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[108]["eng"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[109]["eng"];
 			}
 			else if(currentLanguageNum==1)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[108]["kor"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[109]["kor"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[108]["kor"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[109]["kor"];
 			}
 			else if(currentLanguageNum==2)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[108]["jpn"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[109]["jpn"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[108]["jpn"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[109]["jpn"];
 			}
 		}
 		else if(infoNum==2)
 		{
 			if(currentLanguageNum==0)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[110]["eng"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[111]["eng"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[110]["eng"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[111]["eng"];
 			}
 			else if(currentLanguageNum==1)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[110]["kor"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[111]["kor"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[110]["kor"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[111]["kor"];
 			}
 			else if(currentLanguageNum==2)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[110]["jpn"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[111]["jpn"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[110]["jpn"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[111]["jpn"];
 			}
 
 		}
@@ -183,54 +183,54 @@ public class UIManager : MonoBehaviour
 		{
 			if(currentLanguageNum==0)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[112]["eng"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[113]["eng"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[112]["eng"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[113]["eng"];
 			}
 			else if(currentLanguageNum==1)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[112]["kor"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[113]["kor"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[112]["kor"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[113]["kor"];
 			}
 			else if(currentLanguageNum==2)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[112]["jpn"];;
-				textStatInfo.text=(string)currentLanguageManager.languageTable[113]["jpn"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[112]["jpn"];
+				textStatInfo.text=(string)currentLanguageManager.languageTable[113]["jpn"];
 			}
 		}
 		else if(infoNum==4)
 		{
 			if(currentLanguageNum==0)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[114]["eng"];; 
-				textStatInfo.text=(string)currentLanguageManager.languageTable[115]["eng"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[114]["eng"]; 
+				textStatInfo.text=(string)currentLanguageManager.languageTable[115]["eng"];
 			}
 			else if(currentLanguageNum==1)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[114]["kor"];; 
-				textStatInfo.text=(string)currentLanguageManager.languageTable[115]["kor"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[114]["kor"]; 
+				textStatInfo.text=(string)currentLanguageManager.languageTable[115]["kor"];
 			}
 			else if(currentLanguageNum==2)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[114]["jpn"];; 
-				textStatInfo.text=(string)currentLanguageManager.languageTable[115]["jpn"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[114]["jpn"]; 
+				textStatInfo.text=(string)currentLanguageManager.languageTable[115]["jpn"];
 			}
 		}
 		else if(infoNum==5)
 		{
 			if(currentLanguageNum==0)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[116]["eng"];; 
-				textStatInfo.text=(string)currentLanguageManager.languageTable[117]["eng"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[116]["eng"]; 
+				textStatInfo.text=(string)currentLanguageManager.languageTable[117]["eng"];
 			}
 			else if(currentLanguageNum==1)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[116]["kor"];; 
-				textStatInfo.text=(string)currentLanguageManager.languageTable[117]["kor"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[116]["kor"]; 
+				textStatInfo.text=(string)currentLanguageManager.languageTable[117]["kor"];
 			}
 			else if(currentLanguageNum==2)
 			{
-				titleStatInfo.text=(string)currentLanguageManager.languageTable[116]["jpn"];; 
-				textStatInfo.text=(string)currentLanguageManager.languageTable[117]["jpn"];;
+				titleStatInfo.text=(string)currentLanguageManager.languageTable[116]["jpn"]; 
+				textStatInfo.text=(string)currentLanguageManager.languageTable[117]["jpn"];
 			}
 		}
 	}
@@ -371,61 +371,61 @@ public class UIManager : MonoBehaviour
 		{
 			if(i==0)
 			{
-				int trainLv=PlayerData.trait[i];
-				if(trainLv>0)
+				int traitLv=PlayerData.trait[i];
+				if(traitLv>0)
 				{
 					// The bonus is the base value times the table fraction, rounded. For example,
 					// dmg 20 with level1 = 0.1 gives 20 + 2 = 22. Mathf.RoundToInt rounds halves
 					// to even, so 25 × 0.1 = 2.5 adds 2.
-					PlayerData.currentDmg+=Mathf.RoundToInt(((float)PlayerData.currentDmg*(float)traitTable[i]["level"+trainLv]));
+					PlayerData.currentDmg+=Mathf.RoundToInt((PlayerData.currentDmg*(float)traitTable[i]["level"+traitLv]));
 			    }
 			}
 			else if(i==1)
 			{
-				int trainLv=PlayerData.trait[i];
-				if(trainLv>0)
+				int traitLv=PlayerData.trait[i];
+				if(traitLv>0)
 				{
-					PlayerData.currentAtk+=Mathf.RoundToInt((PlayerData.currentAtk*(float)traitTable[i]["level"+trainLv]));
+					PlayerData.currentAtk+=Mathf.RoundToInt((PlayerData.currentAtk*(float)traitTable[i]["level"+traitLv]));
 			    }
 			}
 			else if(i==2)
 			{
-				int trainLv=PlayerData.trait[i];
+				int traitLv=PlayerData.trait[i];
 				
-				if(trainLv>0)
+				if(traitLv>0)
 				{
-					PlayerData.currentDef+=Mathf.RoundToInt((PlayerData.currentDef*(float)traitTable[i]["level"+trainLv]));
+					PlayerData.currentDef+=Mathf.RoundToInt((PlayerData.currentDef*(float)traitTable[i]["level"+traitLv]));
 				}
 			}
 			else if(i==3)
 			{
-				int trainLv=PlayerData.trait[i];
+				int traitLv=PlayerData.trait[i];
 				
-				if(trainLv>0)
+				if(traitLv>0)
 				{
 					// Armour and MP are floats, so their bonuses are not rounded.
-					PlayerData.currentArm+=(float)(PlayerData.currentArm*(float)traitTable[i]["level"+trainLv]);
+					PlayerData.currentArm+=PlayerData.currentArm*(float)traitTable[i]["level"+traitLv];
 				}
 			}
 			else if(i==4)
 			{
-				int trainLv=PlayerData.trait[i];
+				int traitLv=PlayerData.trait[i];
 				
-				if(trainLv>0)
+				if(traitLv>0)
 				{
-					PlayerData.currentMaxHp+=Mathf.RoundToInt(PlayerData.currentMaxHp*(float)traitTable[i]["level"+trainLv]);
+					PlayerData.currentMaxHp+=Mathf.RoundToInt(PlayerData.currentMaxHp*(float)traitTable[i]["level"+traitLv]);
 					// Trait 4 scales both HP and the fixed base mana of 10. For example, 0.2 gives
 					// 10 + 2 = 12 mana.
-					PlayerData.currentMaxMana+=Mathf.RoundToInt(PlayerData.currentMaxMana*(float)traitTable[i]["level"+trainLv]);
+					PlayerData.currentMaxMana+=Mathf.RoundToInt(PlayerData.currentMaxMana*(float)traitTable[i]["level"+traitLv]);
 				}
 			}
 			else if(i==5)
 			{
-				int trainLv=PlayerData.trait[i];
+				int traitLv=PlayerData.trait[i];
 				
-				if(trainLv>0)
+				if(traitLv>0)
 				{
-					PlayerData.currentMaxMp+=PlayerData.currentMaxMp*(float)traitTable[i]["level"+trainLv];
+					PlayerData.currentMaxMp+=PlayerData.currentMaxMp*(float)traitTable[i]["level"+traitLv];
 				}
 			}
 		}
@@ -841,12 +841,12 @@ public class UIManager : MonoBehaviour
 	/// ability. It returns -1 when none match, and the callers index the table with that result
 	/// directly.
 	/// </summary>
-	public int FindAbilityLine(string abilityNAme, int abilityNum)
+	public int FindAbilityLine(string abilityName, int abilityNum)
 	{
 		int thisNum=-1;
 		for(int i=0;i<abilityTable.Count;i++)
 		{
-		   if((string)abilityTable[i]["abilityName"]==abilityNAme && (int)abilityTable[i]["level"]==PlayerData.skillLevel[abilityNum])
+		   if((string)abilityTable[i]["abilityName"]==abilityName && (int)abilityTable[i]["level"]==PlayerData.skillLevel[abilityNum])
 		   {
 			   thisNum=i;
 		   }
@@ -864,8 +864,7 @@ public class UIManager : MonoBehaviour
 		if(PlayerData.currentHonorPoint>=currentAbilityUpgradePoint)
 		{
 			PlayerData.currentHonorPoint-=currentAbilityUpgradePoint;
-		int getCurrentPoint=0;
-		getCurrentPoint=PlayerPrefs.GetInt("currentHonorPoint");
+		int getCurrentPoint=PlayerPrefs.GetInt("currentHonorPoint");
 		getCurrentPoint-=currentAbilityUpgradePoint;
 		PlayerPrefs.SetInt("currentHonorPoint",getCurrentPoint);
         mainHonorText.text=PlayerData.currentHonorPoint.ToString();
@@ -1069,11 +1068,11 @@ public class UIManager : MonoBehaviour
 			// percent sign.
 			float targetarmBuff=(int) abilityTable[getIndex]["burfArm"];
 			armBuff.text="+"+targetarmBuff.ToString();
-			float targetdmgBuff=(int) abilityTable[getIndex]["burfArmTurn"];
+			float targetbuffTurn=(int) abilityTable[getIndex]["burfArmTurn"];
 			// The turn count is shown one lower than the table value. For example, burfArmTurn 3
 			// displays as 2.
-			targetdmgBuff-=1;
-			buffTurns.text=targetdmgBuff.ToString();
+			targetbuffTurn-=1;
+			buffTurns.text=targetbuffTurn.ToString();
 
 			if(PlayerData.skillLevel[2]>3)
 			{
@@ -1451,8 +1450,7 @@ public class UIManager : MonoBehaviour
 		}
 		for(int i=0;i<3;i++)
 		{
-			int calNum=0;
-			calNum=PlayerData.currentSkill[i];
+			int calNum=PlayerData.currentSkill[i];
 			if(calNum<7 && calNum>=0)
 			{skillEquipMark[calNum].SetActive(true);}
 		}        
@@ -1479,26 +1477,23 @@ public class UIManager : MonoBehaviour
 				PlayerPrefs.SetInt("rewardPanel"+i,2);
 				if(i==0 || i==2 || i==4)
 				{
-				int getCurrentPoint=0;
 		        // Honour is read from PlayerPrefs, not from PlayerData, and then copied back into
 		        // PlayerData. After this, both hold the same value.
-		        getCurrentPoint=PlayerPrefs.GetInt("currentHonorPoint");
+				int getCurrentPoint=PlayerPrefs.GetInt("currentHonorPoint");
 				getCurrentPoint+=10;
 		        PlayerPrefs.SetInt("currentHonorPoint",getCurrentPoint);
                 PlayerData.currentHonorPoint=getCurrentPoint;
 				}
 				else if(i==1 || i==3 || i==5)
 				{
-				int getCurrentPoint=0;
-		        getCurrentPoint=PlayerPrefs.GetInt("currentHonorPoint");
+				int getCurrentPoint=PlayerPrefs.GetInt("currentHonorPoint");
 				getCurrentPoint+=20;
 		        PlayerPrefs.SetInt("currentHonorPoint",getCurrentPoint);
                 PlayerData.currentHonorPoint=getCurrentPoint;
 				}
 				else if(i==6)
 				{
-				int getCurrentPoint=0;
-		        getCurrentPoint=PlayerPrefs.GetInt("currentHonorPoint");
+				int getCurrentPoint=PlayerPrefs.GetInt("currentHonorPoint");
 				getCurrentPoint+=40;
 		        PlayerPrefs.SetInt("currentHonorPoint",getCurrentPoint);
                 PlayerData.currentHonorPoint=getCurrentPoint;
@@ -1514,9 +1509,9 @@ public class UIManager : MonoBehaviour
 		gameObject.GetComponent<AudioSource>().clip =lobbySfx[4];
 		gameObject.GetComponent<AudioSource>().Play();
 	}
-	public void CloseRewardPanel(int PanelNum)
+	public void CloseRewardPanel(int panelNum)
 	{
-		rewardPanel[PanelNum].SetActive(false);
+		rewardPanel[panelNum].SetActive(false);
 		gameObject.GetComponent<AudioSource>().clip =lobbySfx[4];
 		gameObject.GetComponent<AudioSource>().Play();
 	}
@@ -1599,12 +1594,9 @@ public class UIManager : MonoBehaviour
 	{
 		questBoard.SetActive(false);
         currentFadeIn.SetActive(true);
-		List<Dictionary<string, object>> data=CSVReader.Read ("HansStat");	
-		statTable=data;
-		List<Dictionary<string, object>> abilityData=CSVReader.Read ("HansAbility");	
-		abilityTable=abilityData;
-		List<Dictionary<string, object>> traitData=CSVReader.Read ("HansTrait");	
-		traitTable=traitData;
+		statTable=CSVReader.Read ("HansStat");
+		abilityTable=CSVReader.Read ("HansAbility");
+		traitTable=CSVReader.Read ("HansTrait");
 
 		traitPoint=PlayerData.currentHonorPoint;
 		lvUpPointText.text=traitPoint.ToString();
