@@ -32,7 +32,7 @@ public class LobbyTests : Play
     static (string, int)[] Cleared(params int[] stages) => stages.Select(i => (i + "stgCleared", 1)).ToArray();
 
     [Fact]
-    public void J1_TitleOpensInTheSavedLanguageWithContinueDimmed()
+    public void TitleOpensInTheSavedLanguageWithContinueDimmed()
     {
         PlayerPrefs.SetInt("currentLanguage", 2);
         AudioListener.volume = 0f;
@@ -51,7 +51,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J2_NewGameWithoutSaveStartsAtOnceWithTheDefaults()
+    public void NewGameWithoutSaveStartsAtOnceWithTheDefaults()
     {
         Open("01Title");
         Do("click Button_NewGame");
@@ -67,7 +67,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J3_ContinueReadsTheSaveBackIntoTheLobby()
+    public void ContinueReadsTheSaveBackIntoTheLobby()
     {
         NewGame();
         foreach (var (key, value) in new[] { ("0stgCleared", 1), ("skill3", 3), ("trait1", 1), ("currentChapter", 2), ("currentHonorPoint", 40) })
@@ -85,7 +85,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J4_BackKeyQuits()
+    public void BackKeyQuits()
     {
         Open("01Title");
         Do("wait 0.1");
@@ -98,7 +98,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J5_LobbyOpensWithStatsRewardsUnlocksAndQuests()
+    public void LobbyOpensWithStatsRewardsUnlocksAndQuests()
     {
         Lobby(Cleared(0, 1, 2, 3, 4, 5, 6, 7, 8).Concat(new[] { ("trait0", 1), ("rewardPanel0", 1), ("lobbyTutorial", 1) }).ToArray());
         Assert.Equal(new[] { "50", "10", "10", "5", "9", "1", "10" },
@@ -122,7 +122,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J6_ChoosingAQuestFillsTheQuestBoard()
+    public void ChoosingAQuestFillsTheQuestBoard()
     {
         NewGame();
         Do("click UIManager.questSlot[39]", "click UIManager.questSlot[9]");
@@ -138,7 +138,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J7_StartingTheQuestFadesIntoTheBattle()
+    public void StartingTheQuestFadesIntoTheBattle()
     {
         NewGame();
         Do("UIManager SetGameStage 2", "click UIManager.btn_questStart");
@@ -150,7 +150,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J8_AbilityIsShownAndUpgradedWithHonour()
+    public void AbilityIsShownAndUpgradedWithHonour()
     {
         NewGame();
         Do("UIManager OpenSkillCustomWindow", "click UIManager.slotObject[2]");
@@ -166,7 +166,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J9_AbilityIsEquippedInASlotAndUnequipped()
+    public void AbilityIsEquippedInASlotAndUnequipped()
     {
         Lobby(("rewardPanel3", 1));
         Do("UIManager OpenSkillCustomWindow", "click UIManager.slotObject[4]");
@@ -195,7 +195,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J10_TraitIsShownAndBought()
+    public void TraitIsShownAndBought()
     {
         NewGame();
         Do("UIManager ShowTrait 1");
@@ -209,7 +209,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J11_StatusInfoWindowShowsAndCloses()
+    public void StatusInfoWindowShowsAndCloses()
     {
         NewGame();
         Do("UIManager OpenCharWindow", "UIManager ShowStatusInfoWindow 1");
@@ -222,7 +222,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J12_LanguageRelabelsTheLobbyAndIsSaved()
+    public void LanguageRelabelsTheLobbyAndIsSaved()
     {
         NewGame();
         Do("UIManager SetGameStage 1", "UIManager ShowThisAbility 2", "UIManager ShowTrait 1", "LanguageManager SetKorean");
@@ -240,7 +240,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J13_SoundOffAndOnAreSetAndSaved()
+    public void SoundOffAndOnAreSetAndSaved()
     {
         NewGame();
         Do("UIManager SoundOff");
@@ -250,7 +250,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J14_WindowsOpenAndClose()
+    public void WindowsOpenAndClose()
     {
         Lobby(("rewardPanel1", 1), ("lobbyTutorial", 1));
         Do("UIManager SetGameStage 1");
@@ -282,7 +282,7 @@ public class LobbyTests : Play
     }
 
     [Fact]
-    public void J15_DialogueRunsFiveRowsAndCloses()
+    public void DialogueRunsFiveRowsAndCloses()
     {
         var log = new StringWriter();
         var console = Console.Out;
